@@ -1,0 +1,21 @@
+-- A new game's database: the schema that the scripts' queries read, and its first data.
+CREATE TABLE Progress (Name TEXT, Value INTEGER);
+INSERT INTO Progress VALUES ('Killed', 0), ('Dead', 0), ('Totalkilled', 0);
+CREATE TABLE Settings (Lang TEXT);
+INSERT INTO Settings VALUES ('EN');
+CREATE TABLE Player (Name TEXT);
+INSERT INTO Player VALUES ('Alex');
+CREATE TABLE Resources (Bullets INTEGER, Food INTEGER, Water INTEGER, Wood INTEGER, Stone INTEGER, Metal INTEGER, Meds INTEGER);
+INSERT INTO Resources VALUES (0, 10, 10, 20, 20, 20, 0);
+CREATE TABLE Buildings (Bedrooms INTEGER, Kitchen INTEGER, Workshop INTEGER, Storage INTEGER);
+INSERT INTO Buildings VALUES (1, 1, 0, 0);
+CREATE TABLE Defend (Name TEXT, Health INTEGER);
+INSERT INTO Defend VALUES ('Block', 600);
+CREATE TABLE People (Name TEXT);
+INSERT INTO People VALUES ('Sam');
+CREATE TABLE Raidpeople (Name TEXT, Gun TEXT, Lvl INTEGER, Skin INTEGER);
+INSERT INTO Raidpeople VALUES ('Mike', 'AK47', 1, 3), ('Dana', 'Remington', 2, 7);
+CREATE TABLE Raidguns (Gun TEXT, Lvl INTEGER, Owner TEXT);
+INSERT INTO Raidguns VALUES ('AK47', 1, 'Mike'), ('Remington', 2, 'Dana');
+CREATE TABLE Guns (Owner TEXT, Gun TEXT, Lvl INTEGER);
+INSERT INTO Guns VALUES ('Player', 'M21', 1), ('Sam', 'Glock', 1), ('0', 'Dragunov', 2), ('0', 'Makarov', 1);
