@@ -1,7 +1,9 @@
 /*
  * The shared fire and reload cycle of the guns that have no file of their own, worked the same way
  * as BattleWinchester, EnemyMossberg and EnemyRemington. The gun's name is its class name without
- * the Battle, Enemy or Raid prefix. Each gun has a level-1 fire interval, clip size and damage;
+ * the Battle, Enemy or Raid prefix. Each gun has a level-1 fire interval, clip size and damage:
+ * Remington, Mossberg and Winchester take theirs from those files, the others are placed by the rank
+ * of BattleScript.LoadChange's prices (pistols, then submachine guns, assault rifles, rifles);
  * every level above 1 takes 5% of the interval off (down to a floor of 0.5 s, or half the interval
  * for faster guns) and adds 5% to the clip and the damage, as in the given guns. Shotguns fire
  * eight trails with ±5.01 degree spread and draw four pool rounds per clip round; other guns fire

@@ -1233,8 +1233,8 @@ public class NewRaid : MonoBehaviour {
                     SpawnPoint.z = UnityEngine.Random.Range(2.6f, 2.74f);
                     break;
             }
-            Instantiate(zombie, SpawnPoint, Quaternion.identity);
             zombie.GetComponent<RaidMove>().zhealth = zhealth;
+            Instantiate(zombie, SpawnPoint, Quaternion.identity);
         }
     }
 

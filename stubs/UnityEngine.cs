@@ -68,14 +68,15 @@ namespace UnityEngine {
 			foreach (Transform child in go.transform.children.ToArray()) Remove(child.gameObject);
 		}
 
-		/// <summary>Objects whose 2D colliders start to overlap get OnCollisionEnter2D once per contact.</summary>
+		/// <summary>Objects whose 2D colliders start to overlap get OnCollisionEnter2D once per contact; an object
+		/// destroyed by a contact touches nothing more.</summary>
 		static void Collide() {
 			var bodies = Objects.Where(o => !doomed.Contains(o) && o.GetComponent<BoxCollider2D>() is BoxCollider2D c && c.enabled).ToArray();
 			var now = new HashSet<(GameObject, GameObject)>();
 			for (int i = 0; i < bodies.Length; i++)
 				for (int j = i + 1; j < bodies.Length; j++) {
 					GameObject a = bodies[i], b = bodies[j];
-					if (!Overlap(a, b)) continue;
+					if (doomed.Contains(a) || doomed.Contains(b) || !Overlap(a, b)) continue;
 					now.Add((a, b));
 					if (touching.Contains((a, b))) continue;
 					foreach (MonoBehaviour m in a.components.OfType<MonoBehaviour>().ToArray()) m.Call("OnCollisionEnter2D", new Collision2D { gameObject = b });
