@@ -45,7 +45,8 @@ public static class Host {
 		}
 		new SQL().NonQuery(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "newgame.sql")));
 		foreach (string pref in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "newgame.prefs"))) {
-			PlayerPrefs.SetString(pref.Split('=', 2)[0], pref.Split('=', 2)[1]);
+			string[] pair = pref.Split('=', 2);
+			PlayerPrefs.SetString(pair[0], pair[1]);
 		}
 	}
 
