@@ -46,7 +46,8 @@ public class RaidTests : Scenes {
 		Host.Do("press house1");
 		Assert.True(RunUntil(() => Shown("raidcomplete"), 120f));
 		Assert.True(Raid.killed > 0 || Raid.deadsurvs.Count > 0);
-		Assert.Equal((2 - Raid.deadsurvs.Count).ToString(), Value("SELECT COUNT(*) FROM Raidpeople"));
+		int recruits = Text("fpeople") == "People: ---" ? 0 : 1;
+		Assert.Equal((2 - Raid.deadsurvs.Count + recruits).ToString(), Value("SELECT COUNT(*) FROM Raidpeople"));
 		Assert.Equal(Raid.killed.ToString(), Value("SELECT Value FROM Progress WHERE Name='Killed'"));
 		Assert.Equal(Raid.dead.ToString(), Value("SELECT Value FROM Progress WHERE Name='Dead'"));
 		Assert.False(Camera<RoomCheck>().enabled);
