@@ -573,9 +573,8 @@ public class BattleScript : MonoBehaviour {
 		case("draw"):
 			// Freezes time again, which no other outcome here does.
 			Time.timeScale = 0f;
-			lbullets.text = (startbullets).ToString ();
-			// Bullets are reported at their starting value and medicine by what was used; no loot
-			// is taken.
+			lbullets.text = (startbullets - int.Parse (mybulletstext.text)).ToString ();
+			// Bullets and medicine are reported by what was used; no loot is taken.
 			lmeds.text = (startmeds - int.Parse (mymedstext.text)).ToString ();
 			lguns.text = locale.langdata[1]+" ---";
 			if (deadsurvs.Count != 0) {

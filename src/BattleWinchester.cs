@@ -107,8 +107,9 @@ public class BattleWinchester : MonoBehaviour {
 						}
 					} else {
 						// An empty clip with no reload pending happens after ReloadGun found too
-						// little ammo. A new reload attempt is scheduled here on each frame past
-						// timeToFire while the clip stays empty.
+						// little ammo. A new reload attempt is scheduled here once each fireRate
+						// while the clip stays empty.
+						timeToFire = Time.time + fireRate;
 						StartCoroutine (Wait());
 					}
 				} 

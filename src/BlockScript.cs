@@ -55,7 +55,7 @@ public class BlockScript : MonoBehaviour {
 	  		Destroy(this.gameObject);
 	  	}	else if (curhealth < lasthealth & lasthealth >= 400 * koeff & curhealth < 400 * koeff) {
 	  		lasthealth = curhealth;
-	  		BlockState(type, 2);
+	  		BlockState(type, curhealth < 200 * koeff ? 3 : 2);
 	  	} else if (curhealth < lasthealth & lasthealth >= 200 * koeff & curhealth < 200 * koeff) {
 	  		lasthealth = curhealth;
 	  		BlockState(type, 3);

@@ -103,8 +103,9 @@ public class EnemyMossberg : MonoBehaviour
                     else
                     {
                         // This is reached when clip is 0 but reload is clear, as after an empty
-                        // pool. timeToFire is not advanced here, so a new delayed reload is queued
-                        // every frame.
+                        // pool. timeToFire is advanced so that one delayed reload is queued per
+                        // interval.
+                        timeToFire = Time.time + fireRate;
                         StartCoroutine(Wait());
                     }
                 }

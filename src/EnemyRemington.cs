@@ -84,7 +84,8 @@ public class EnemyRemington : MonoBehaviour
                     else
                     {
                         // When clip is 0 without reload set, a further delayed reload is queued
-                        // every frame until one refills the clip.
+                        // each interval until one refills the clip.
+                        timeToFire = Time.time + fireRate;
                         StartCoroutine(Wait());
                     }
                 }

@@ -100,8 +100,9 @@ public class EnemyWinchester : MonoBehaviour
                     else
                     {
                         // This is reached when clip is 0 but reload is clear, as after a failed
-                        // refill. Another ReloadGun is queued every frame until a refill sets
+                        // refill. Another ReloadGun is queued each interval until a refill sets
                         // clip.
+                        timeToFire = Time.time + fireRate;
                         StartCoroutine(Wait());
                     }
                 }

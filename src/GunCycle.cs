@@ -83,6 +83,7 @@ public abstract class GunCycle : MonoBehaviour {
 							StartCoroutine(Wait());
 						}
 					} else {
+						timeToFire = Time.time + fireRate;
 						StartCoroutine(Wait());
 					}
 				}

@@ -1,4 +1,5 @@
 // The battle (scene 7): paying, going home, the fight and its endings, medkits, and the trade.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -87,6 +88,52 @@ public class BattleTests : Scenes {
 		Assert.True(Shown("resultscanv"));
 		Assert.Equal(new[] {"300", "0"}, new[] {Text("lbullets"), Text("fbullets")});
 		Assert.Equal(0f, Time.timeScale);
+	}
+
+	/// <summary>Keeps every fighter alive, so that only the guns and their pools change.</summary>
+	static void NoOneFalls() {
+		foreach (GameObject surv in GameObject.FindGameObjectsWithTag("Surv")) {
+			surv.GetComponent<BattleSurvScript>().shealth = 1000000;
+		}
+		foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy")) {
+			enemy.GetComponent<EnemySurvScript>().shealth = 1000000;
+		}
+	}
+
+	[Fact]
+	public void AWinchesterReloadsAQuarterOfAShortPool() {
+		Sql.NonQuery("DELETE FROM Raidpeople WHERE Name='Dana'; UPDATE Raidpeople SET Gun='Winchester' WHERE Name='Mike'");
+		Host.Load(Host.Battle);
+		Host.Do("press StartFight");
+		NoOneFalls();
+		Host.Do("set EnemyBulletsCount text 1000000");
+		Host.Do("set MyBulletsCount text 19");
+		var trails = new HashSet<GameObject>();
+		for (float t = 0f; t < 15f; t += Host.FrameStep) {
+			Host.Run(Host.FrameStep);
+			trails.UnionWith(GameObject.FindGameObjectsWithTag("Bullet"));
+		}
+		// Five shots of eight pellets from the first clip, then 19 / 4 = 4 from the pool.
+		Assert.Equal(9 * 8, trails.Count);
+		Assert.Equal("0", Text("MyBulletsCount"));
+	}
+
+	[Fact]
+	public void AnEmptyMossbergReloadsOnceWhenThePoolHasRoundsAgain() {
+		Host.Load(Host.Battle);
+		Host.Do("press StartFight");
+		foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy")) {
+			Object.Destroy(enemy);
+		}
+		Battle.EMossberg.GetComponent<EnemyMossberg>().lvl = 1;
+		Object.Instantiate(Battle.EMossberg, new Vector3(-100f, -130f, 5f), Battle.EMossberg.transform.rotation);
+		Host.Run(Host.FrameStep);
+		NoOneFalls();
+		Host.Do("set EnemyBulletsCount text 0");
+		Host.Run(12f);
+		Host.Do("set EnemyBulletsCount text 100");
+		Host.Run(1.5f);
+		Assert.Equal("64", Text("EnemyBulletsCount"));
 	}
 
 	[Fact]
