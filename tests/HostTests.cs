@@ -1,4 +1,4 @@
-// The start (issue: host) and the store (issue: SQL): each scene opens from a new save, LoadScene
+// The start and the store: each scene opens from a new save, LoadScene
 // moves between scenes, and the store reads what the scripts expect.
 using System.Linq;
 using UnityEngine;
