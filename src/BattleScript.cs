@@ -329,7 +329,7 @@ public class BattleScript : MonoBehaviour {
 			
 			// Picks a random name from the Names component on this object; the index range assumes
 			// NamesArray has at least 1218 entries.
-			ename = base.gameObject.GetComponent<Names> ().NamesArray [UnityEngine.Random.Range (0, 1218)];
+			ename = gameObject.GetComponent<Names> ().NamesArray [UnityEngine.Random.Range (0, 1218)];
 			egun = GunsArray [UnityEngine.Random.Range (0, 13)];
 			// Enemy gun level runs from 1 to gamelvl + 3; at gamelvl 4 that is 1 to 7.
 			egunlvl = UnityEngine.Random.Range (1, gamelvl+4).ToString ();
@@ -444,7 +444,7 @@ public class BattleScript : MonoBehaviour {
 		friendscanv.enabled = false;
 		enemiescanv.enabled = false;
 		Time.timeScale = 2f;
-		base.gameObject.GetComponent<BattleCheck> ().checkon = true;
+		gameObject.GetComponent<BattleCheck> ().checkon = true;
 	}
 	/// <summary>
 	/// Coin flip: 0 opens the fight panel, 1 opens the enemy's demand.
@@ -489,8 +489,8 @@ public class BattleScript : MonoBehaviour {
 	/// checking the fight.
 	/// </summary>
 	public void ShowResults(string status){
-		base.gameObject.GetComponent<BattleCheck> ().checkon = false;
-		base.gameObject.GetComponent<BattleCheck> ().enabled = false;
+		gameObject.GetComponent<BattleCheck> ().checkon = false;
+		gameObject.GetComponent<BattleCheck> ().enabled = false;
 		switch (status) {
 		case("win"):
 			// Loss is start minus current stock; for example 300 at start and 220 left shows 80.

@@ -45,7 +45,7 @@ public class BattleWinchester : MonoBehaviour {
 
 		clipsize = Mathf.RoundToInt(5f + 0.25f * (lvl - 1));
 		
-		damage = Mathf.RoundToInt(36f + 1.8000001f * (lvl - 1));
+		damage = Mathf.RoundToInt(36f + 1.8f * (lvl - 1));
 		
 
 

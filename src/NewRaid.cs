@@ -312,59 +312,55 @@ public class NewRaid : MonoBehaviour {
         // to it.
         for(int i = 0; i < houses.Length; i++) {
             houseid = UnityEngine.Random.Range(0, 15);
-            string svalue = housetype[houseid];
-            if (svalue != null)
+            switch (housetype[houseid])
             {
-                switch (svalue)
-                {
-                    case "UnknownG":
-                        houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("unknowng");
-                        // Listeners added earlier at runtime are dropped first, so a click raises
-                        // only the handler for the type drawn here.
-                        houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
-                        AddListener(houses[i], "UnknownG");
-                        break;
-                    case "UnknownY":
-                        houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("unknowny");
-                        houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
-                        AddListener(houses[i], "UnknownY");
-                        break;
-                    case "UnknownR":
-                        houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("unknownr");
-                        houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
-                        AddListener(houses[i], "UnknownR");
-                        break;
-                    case "GunsG":
-                        houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("gunsg");
-                        houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
-                        AddListener(houses[i], "GunsG");
-                        break;
-                    case "GunsY":
-                        houses[i].GetComponent<Image>().sprite = Resources.Load <Sprite>("gunsy");
-                        houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
-                        AddListener(houses[i], "GunsY");
-                        break;
-                    case "GunsR":
-                        houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("gunsr");
-                        houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
-                        AddListener(houses[i], "GunsR");
-                        break;
-                    case "PeopleG":
-                        houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("peopleg");
-                        houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
-                        AddListener(houses[i], "PeopleG");
-                        break;
-                    case "PeopleY":
-                        houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("peopley");
-                        houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
-                        AddListener(houses[i], "PeopleY");
-                        break;
-                    case "PeopleR":
-                        houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("peopler");
-                        houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
-                        AddListener(houses[i], "PeopleR");
-                        break;
-                }
+                case "UnknownG":
+                    houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("unknowng");
+                    // Listeners added earlier at runtime are dropped first, so a click raises
+                    // only the handler for the type drawn here.
+                    houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
+                    AddListener(houses[i], "UnknownG");
+                    break;
+                case "UnknownY":
+                    houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("unknowny");
+                    houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
+                    AddListener(houses[i], "UnknownY");
+                    break;
+                case "UnknownR":
+                    houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("unknownr");
+                    houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
+                    AddListener(houses[i], "UnknownR");
+                    break;
+                case "GunsG":
+                    houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("gunsg");
+                    houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
+                    AddListener(houses[i], "GunsG");
+                    break;
+                case "GunsY":
+                    houses[i].GetComponent<Image>().sprite = Resources.Load <Sprite>("gunsy");
+                    houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
+                    AddListener(houses[i], "GunsY");
+                    break;
+                case "GunsR":
+                    houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("gunsr");
+                    houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
+                    AddListener(houses[i], "GunsR");
+                    break;
+                case "PeopleG":
+                    houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("peopleg");
+                    houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
+                    AddListener(houses[i], "PeopleG");
+                    break;
+                case "PeopleY":
+                    houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("peopley");
+                    houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
+                    AddListener(houses[i], "PeopleY");
+                    break;
+                case "PeopleR":
+                    houses[i].GetComponent<Image>().sprite = Resources.Load<Sprite>("peopler");
+                    houses[i].GetComponent<Button>().onClick.RemoveAllListeners();
+                    AddListener(houses[i], "PeopleR");
+                    break;
             }
         }
         // Moves the seven house buttons to spots chosen for the city sprite. houses needs at least
@@ -1146,30 +1142,26 @@ public class NewRaid : MonoBehaviour {
                 bodyparts = Surv.GetComponentsInChildren<SpriteRenderer>();
                 for(int j=0; j < bodyparts.Length; j++)
                 {
-                    string svalue2 = bodyparts[j].name;
-                    if (svalue2 != null)
+                    switch (bodyparts[j].name)
                     {
-                        switch (svalue2)
-                        {
-                            case "Head":
-                                bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Head");
-                                break;
-                            case "Arm-1":
-                                bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Arm-1");
-                                break;
-                            case "Arm-2":
-                                bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Arm-2");
-                                break;
-                            case "Body":
-                                bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Body");
-                                break;
-                            case "Leg-1":
-                                bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Leg-1");
-                                break;
-                            case "Leg-2":
-                                bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Leg-2");
-                                break;
-                        }
+                        case "Head":
+                            bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Head");
+                            break;
+                        case "Arm-1":
+                            bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Arm-1");
+                            break;
+                        case "Arm-2":
+                            bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Arm-2");
+                            break;
+                        case "Body":
+                            bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Body");
+                            break;
+                        case "Leg-1":
+                            bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Leg-1");
+                            break;
+                        case "Leg-2":
+                            bodyparts[j].sprite = Resources.Load<Sprite>("Characters/People/" + temp[3] + "/Leg-2");
+                            break;
                     }
                 }
                 // Random.Range(1, 4) picks lane 1, 2 or 3. Each lane has its own y band and z
