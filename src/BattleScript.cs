@@ -622,79 +622,79 @@ public class BattleScript : MonoBehaviour {
 			case("Dragunov"):
 				gunpic.rectTransform.localScale = new Vector3 (1f, 0.6f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_dragunov_svd");
-				chheader.text = chheader.text + "\nDragunov "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nDragunov "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (66 * gamelvl);
 				break;
 			case("M21"):
 				gunpic.rectTransform.localScale = new Vector3 (1f, 0.6f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_m21_sniper");
-				chheader.text = chheader.text + "\nM21 "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nM21 "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (66 * gamelvl);
 				break;
 			case("Remington"):
 				gunpic.rectTransform.localScale = new Vector3 (1f, 0.5f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_remington700");
-				chheader.text = chheader.text + "\nRemington "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nRemington "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (66 * gamelvl);
 				break;
 			case("AK47"):
 				gunpic.rectTransform.localScale = new Vector3 (0.8f, 0.8f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_ak47");
-				chheader.text = chheader.text + "\nAK47 "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nAK47 "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (60 * gamelvl);
 				break;
 			case("MP5"):
 				gunpic.rectTransform.localScale = new Vector3 (0.7f, 0.8f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_hk_mp5_a2");
-				chheader.text = chheader.text + "\nMP5 "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nMP5 "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (57 * gamelvl);
 				break;
 			case("M16"):
 				gunpic.rectTransform.localScale = new Vector3 (1f, 0.8f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_m16a2");
-				chheader.text = chheader.text + "\nM16 "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nM16 "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (60 * gamelvl);
 				break;
 			case("Makarov"):
 				gunpic.rectTransform.localScale = new Vector3 (0.5f, 0.8f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_makarov_pm");
-				chheader.text = chheader.text + "\nMakarov "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nMakarov "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (30 * gamelvl);
 				break;
 			case("Glock"):
 				gunpic.rectTransform.localScale = new Vector3 (0.5f, 0.8f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_glock18");
-				chheader.text = chheader.text + "\nGlock "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nGlock "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (33 * gamelvl);
 				break;
 			case("DE"):
 				gunpic.rectTransform.localScale = new Vector3 (0.5f, 0.8f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_desert_eagle_50ae");
-				chheader.text = chheader.text + "\nDE "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nDE "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (36 * gamelvl);
 				break;
 			case("Ingram"):
 				gunpic.rectTransform.localScale = new Vector3 (0.6f, 0.9f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_ingram_mac11");
-				chheader.text = chheader.text + "\nIngram "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nIngram "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (45 * gamelvl);
 				break;
 			case("Winchester"):
 				gunpic.rectTransform.localScale = new Vector3 (1f, 0.7f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_winchester_1300");
-				chheader.text = chheader.text + "\nWinchester "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nWinchester "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (75 * gamelvl);
 				break;
 			case("Mossberg"):
 				gunpic.rectTransform.localScale = new Vector3 (1f, 0.85f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_mossberg_590");
-				chheader.text = chheader.text + "\nMossberg "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nMossberg "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (75 * gamelvl);
 				break;
 			case("Ithaca"):
 				gunpic.rectTransform.localScale = new Vector3 (1f, 1f, 1f);
 				gunpic.sprite = Resources.Load<Sprite> ("Guns/gun_ithaca37");
-				chheader.text = chheader.text + "\nIthaca "+locale.langdata[2]+" " + changegunlvl.ToString();
+				chheader.text = chheader.text + "\nIthaca "+locale.langdata[2]+" " + changegunlvl;
 				price = Mathf.RoundToInt (75 * gamelvl);
 				break;
 			}

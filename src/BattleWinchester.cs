@@ -75,21 +75,21 @@ public class BattleWinchester : MonoBehaviour {
 					
 						// Each pellet gets a random z rotation of about ±5 degrees, which spreads
 						// the eight trails.
-						GameObject Bullet_Trail = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+						GameObject Bullet_Trail = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
 						Bullet_Trail.GetComponent<MoveTrail>().damage = damage;
-						GameObject Bullet_Trail2 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+						GameObject Bullet_Trail2 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
 						Bullet_Trail2.GetComponent<MoveTrail>().damage = damage;
-						GameObject Bullet_Trail3 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+						GameObject Bullet_Trail3 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
 						Bullet_Trail3.GetComponent<MoveTrail>().damage = damage;
-						GameObject Bullet_Trail4 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+						GameObject Bullet_Trail4 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
 						Bullet_Trail4.GetComponent<MoveTrail>().damage = damage;
-						GameObject Bullet_Trail5 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+						GameObject Bullet_Trail5 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
 						Bullet_Trail5.GetComponent<MoveTrail>().damage = damage;
-						GameObject Bullet_Trail6 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+						GameObject Bullet_Trail6 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
 						Bullet_Trail6.GetComponent<MoveTrail>().damage = damage;
-						GameObject Bullet_Trail7 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+						GameObject Bullet_Trail7 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
 						Bullet_Trail7.GetComponent<MoveTrail>().damage = damage;
-						GameObject Bullet_Trail8 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+						GameObject Bullet_Trail8 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
 						Bullet_Trail8.GetComponent<MoveTrail>().damage = damage;
 
 						gameObject.GetComponent<Animation>()["WinchesterShooting"].enabled = true;

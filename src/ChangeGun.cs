@@ -72,7 +72,7 @@ public class ChangeGun : MonoBehaviour {
 					if (names [i] == null) {
 						break;
 					}
-					tempgunitem = Instantiate (gunitem, gunitem.transform.position, gunitem.transform.rotation) as GameObject;
+					tempgunitem = Instantiate (gunitem, gunitem.transform.position, gunitem.transform.rotation);
 					tempgunitem.GetComponent< Gunitem > ().gunname.text = guns [i];
 					tempgunitem.GetComponent< Gunitem > ().gunlvl.text = lvls [i];
 					// Owner "0" means unowned, as set when a survivor dies.
@@ -110,7 +110,7 @@ public class ChangeGun : MonoBehaviour {
 					if (names [i] == null) {
 						break;
 					}
-					tempgunitem = Instantiate (gunitem, gunitem.transform.position, gunitem.transform.rotation) as GameObject;
+					tempgunitem = Instantiate (gunitem, gunitem.transform.position, gunitem.transform.rotation);
 					tempgunitem.GetComponent< Gunitem > ().gunname.text = guns [i];
 					tempgunitem.GetComponent< Gunitem > ().gunlvl.text = lvls [i];
 					if (names [i] == "0") {
@@ -151,7 +151,7 @@ public class ChangeGun : MonoBehaviour {
 			Destroy(gunitems[i]);
 		}
 		// Only offsetMin is reset here, because LoadGuns resets offsetMax itself.
-		content.GetComponent<RectTransform>().offsetMin = new Vector2(0f, 0f);
+		content.offsetMin = new Vector2(0f, 0f);
 	}
 
 	public void CloseGuns() {

@@ -65,7 +65,7 @@ public class EnemyRemington : MonoBehaviour
                             ShotSound.Play();
                         }
                         // The single trail gets a random z rotation within ±2.01 degrees.
-                        GameObject BulletTrail = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-2.01f, 2.01f))) as GameObject;
+                        GameObject BulletTrail = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-2.01f, 2.01f)));
                         BulletTrail.GetComponent<EnemyMoveTrail>().damage = damage;
                         GetComponent<Animation>()["ERemingtonShooting"].enabled = true;
                         GetComponent<Animation>().Play("ERemingtonShooting");

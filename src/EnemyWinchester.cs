@@ -66,21 +66,21 @@ public class EnemyWinchester : MonoBehaviour
                         }
                         // The eight trails are each rotated independently up to 5.01 degrees
                         // either way about z, and all carry the same damage.
-                        GameObject BulletTrail = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+                        GameObject BulletTrail = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
                         BulletTrail.GetComponent<EnemyMoveTrail>().damage = damage;
-                        GameObject BulletTrail1 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+                        GameObject BulletTrail1 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
                         BulletTrail1.GetComponent<EnemyMoveTrail>().damage = damage;
-                        GameObject BulletTrail2 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+                        GameObject BulletTrail2 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
                         BulletTrail2.GetComponent<EnemyMoveTrail>().damage = damage;
-                        GameObject BulletTrail3 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+                        GameObject BulletTrail3 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
                         BulletTrail3.GetComponent<EnemyMoveTrail>().damage = damage;
-                        GameObject BulletTrail4 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+                        GameObject BulletTrail4 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
                         BulletTrail4.GetComponent<EnemyMoveTrail>().damage = damage;
-                        GameObject BulletTrail5 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+                        GameObject BulletTrail5 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
                         BulletTrail5.GetComponent<EnemyMoveTrail>().damage = damage;
-                        GameObject BulletTrail6 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+                        GameObject BulletTrail6 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
                         BulletTrail6.GetComponent<EnemyMoveTrail>().damage = damage;
-                        GameObject BulletTrail7 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f))) as GameObject;
+                        GameObject BulletTrail7 = Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-5.01f, 5.01f)));
                         BulletTrail7.GetComponent<EnemyMoveTrail>().damage = damage;
                         GetComponent<Animation>()["EWinchesterShooting"].enabled = true;
                         GetComponent<Animation>().Play("EWinchesterShooting");

@@ -73,7 +73,7 @@ public abstract class GunCycle : MonoBehaviour {
 						}
 						float spread = pellets == 8 ? 5.01f : 2.01f;
 						for (int p = 0; p < pellets; p++) {
-							SetDamage(Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-spread, spread))) as GameObject);
+							SetDamage(Instantiate(BulletTrailPrefab, firePoint.position, Quaternion.Euler(0, 0, Random.Range(-spread, spread))));
 						}
 						GetComponent<Animation>()[AnimPrefix + gun + "Shooting"].enabled = true;
 						GetComponent<Animation>().Play(AnimPrefix + gun + "Shooting");

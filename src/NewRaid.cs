@@ -485,7 +485,7 @@ public class NewRaid : MonoBehaviour {
         {
             Destroy(raidtiles[i]);
         }
-        content.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
+        content.offsetMin = new Vector2(0, 0);
     }
 
     /// <summary>
@@ -513,7 +513,7 @@ public class NewRaid : MonoBehaviour {
         {
             if (names[i] != null)
             {
-                tempraidtile = Instantiate(raidtile, raidtile.transform.position, raidtile.transform.rotation) as GameObject;
+                tempraidtile = Instantiate(raidtile, raidtile.transform.position, raidtile.transform.rotation);
                 tempraidtile.GetComponent<SurvsMenu>().survname.text = names[i];
                 tempraidtile.GetComponent<SurvsMenu>().gunlvl.text = lvls[i];
                 tempraidtile.GetComponent<SurvsMenu>().gun.text = guns[i];
@@ -995,39 +995,39 @@ public class NewRaid : MonoBehaviour {
         if (UnityEngine.Random.Range(0, 2) == 1)
         {
             mebelid = UnityEngine.Random.Range(0, 19);
-            tempmebel = Instantiate(mebeldown[mebelid], new Vector3(UnityEngine.Random.Range(2180, 2230), mebeldown[mebelid].transform.position.y, mebeldown[mebelid].transform.position.z), mebeldown[mebelid].transform.rotation) as GameObject;
+            tempmebel = Instantiate(mebeldown[mebelid], new Vector3(UnityEngine.Random.Range(2180, 2230), mebeldown[mebelid].transform.position.y, mebeldown[mebelid].transform.position.z), mebeldown[mebelid].transform.rotation);
         }
         if (UnityEngine.Random.Range(0, 2) == 1)
         {
             mebelid = UnityEngine.Random.Range(0, 19);
-            tempmebel = Instantiate(mebeldown[mebelid], new Vector3(UnityEngine.Random.Range(2240, 2290), mebeldown[mebelid].transform.position.y, mebeldown[mebelid].transform.position.z), mebeldown[mebelid].transform.rotation) as GameObject;
+            tempmebel = Instantiate(mebeldown[mebelid], new Vector3(UnityEngine.Random.Range(2240, 2290), mebeldown[mebelid].transform.position.y, mebeldown[mebelid].transform.position.z), mebeldown[mebelid].transform.rotation);
         }
         if (UnityEngine.Random.Range(0, 2) == 1)
         {
             mebelid = UnityEngine.Random.Range(0, 19);
-            tempmebel = Instantiate(mebeldown[mebelid], new Vector3(UnityEngine.Random.Range(2300, 2340), mebeldown[mebelid].transform.position.y, mebeldown[mebelid].transform.position.z), mebeldown[mebelid].transform.rotation) as GameObject;
+            tempmebel = Instantiate(mebeldown[mebelid], new Vector3(UnityEngine.Random.Range(2300, 2340), mebeldown[mebelid].transform.position.y, mebeldown[mebelid].transform.position.z), mebeldown[mebelid].transform.rotation);
         }
         if (UnityEngine.Random.Range(0, 2) == 1)
         {
             mebelid = UnityEngine.Random.Range(0, 19);
-            tempmebel = Instantiate(mebeldown[mebelid], new Vector3(UnityEngine.Random.Range(2350, 2390), mebeldown[mebelid].transform.position.y, mebeldown[mebelid].transform.position.z), mebeldown[mebelid].transform.rotation) as GameObject;
+            tempmebel = Instantiate(mebeldown[mebelid], new Vector3(UnityEngine.Random.Range(2350, 2390), mebeldown[mebelid].transform.position.y, mebeldown[mebelid].transform.position.z), mebeldown[mebelid].transform.rotation);
         }
         // Upper slots sit in the gaps, at x 2230–2239, 2290–2299 and 2340–2349; mebeltop needs at
         // least 7 entries.
         if (UnityEngine.Random.Range(0, 2) == 1)
         {
             mebelid = UnityEngine.Random.Range(0, 7);
-            tempmebel = Instantiate(mebeltop[mebelid], new Vector3(UnityEngine.Random.Range(2230, 2240), mebeltop[mebelid].transform.position.y, mebeltop[mebelid].transform.position.z), mebeltop[mebelid].transform.rotation) as GameObject;
+            tempmebel = Instantiate(mebeltop[mebelid], new Vector3(UnityEngine.Random.Range(2230, 2240), mebeltop[mebelid].transform.position.y, mebeltop[mebelid].transform.position.z), mebeltop[mebelid].transform.rotation);
         }
         if (UnityEngine.Random.Range(0, 2) == 1)
         {
             mebelid = UnityEngine.Random.Range(0, 7);
-            tempmebel = Instantiate(mebeltop[mebelid], new Vector3(UnityEngine.Random.Range(2290, 2300), mebeltop[mebelid].transform.position.y, mebeltop[mebelid].transform.position.z), mebeltop[mebelid].transform.rotation) as GameObject;
+            tempmebel = Instantiate(mebeltop[mebelid], new Vector3(UnityEngine.Random.Range(2290, 2300), mebeltop[mebelid].transform.position.y, mebeltop[mebelid].transform.position.z), mebeltop[mebelid].transform.rotation);
         }
         if (UnityEngine.Random.Range(0, 2) == 1)
         {
             mebelid = UnityEngine.Random.Range(0, 7);
-            tempmebel = Instantiate(mebeltop[mebelid], new Vector3(UnityEngine.Random.Range(2340, 2350), mebeltop[mebelid].transform.position.y, mebeltop[mebelid].transform.position.z), mebeltop[mebelid].transform.rotation) as GameObject;
+            tempmebel = Instantiate(mebeltop[mebelid], new Vector3(UnityEngine.Random.Range(2340, 2350), mebeltop[mebelid].transform.position.y, mebeltop[mebelid].transform.position.z), mebeltop[mebelid].transform.rotation);
         }
     }
 
